@@ -1,0 +1,7 @@
+namespace ZalraVex.Server
+{
+    public class RegistrationResponseModel
+    {
+        public RegistrationResponseModel() { }
+    }
+}
