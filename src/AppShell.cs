@@ -3,7 +3,7 @@ using ZalraVex.Pages;
 using ZalraVex.Pages.Login;
 using ZalraVex.Preferences;
 using ZalraVex.Languages;
-using ZalraVex.Model.User;
+using static ZalraVex.Model.User;
 using Microsoft.Maui.Controls;
 
 namespace ZalraVex;

@@ -1,6 +1,6 @@
 using ZalraVex.Languages;
 using ZalraVex.Model;
-using ZalraVex.Model.User;
+using static ZalraVex.Model.User;
 using ZalraVex.Preferences;
 using System.Globalization;
 

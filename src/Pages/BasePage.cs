@@ -3,13 +3,10 @@ using CommunityToolkit.Maui.Views;
 using System.Threading.Tasks;
 using System;
 using ZalraVex.Views;
-using ZalraVex.Data.Repositories;
 using ZalraVex.Model;
-using ZalraVex.Utils.Configuration;
 using ZalraVex.Languages;
 using System.Windows.Input;
 using Microsoft.Maui.ApplicationModel;
-using ZalraVex.Utils.Authentication;
 
 namespace ZalraVex.Pages
 {

@@ -1,6 +1,5 @@
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
-using ZalraVex.Utils.Authentication;
 using ZalraVex.Languages;
 using System.Collections.ObjectModel;
 using ZalraVex.Model;

@@ -1,4 +1,4 @@
-using ZalraVex.Model.Club;
+using static ZalraVex.Model.Club;
 
 namespace ZalraVex.Pages;
 

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.ApplicationModel;
-using CommunityToolkit.Maui.Behaviors;
 using Microsoft.Maui.ApplicationModel.Communication;
 
 using ZalraVex.Model;

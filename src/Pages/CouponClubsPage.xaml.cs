@@ -1,5 +1,4 @@
 using ZalraVex.Languages;
-using ZalraVex.LocalDB;
 using ZalraVex.Model;
 using ZalraVex.Views;
 using System.Collections.ObjectModel;

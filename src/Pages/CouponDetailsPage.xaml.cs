@@ -1,5 +1,4 @@
 using ZalraVex.Model;
-using ZalraVex.Themes;
 
 namespace ZalraVex.Pages;
 

@@ -1,6 +1,5 @@
 using ZalraVex.Languages;
 using ZalraVex.Model;
-using ZalraVex.Services;
 using ZalraVex.Views;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -2,7 +2,6 @@ using Microsoft.Maui.Layouts;
 using ZalraVex.Languages;
 using ZalraVex.Model;
 using ZalraVex.Preferences;
-using ZalraVex.ViewModels;
 using System.Globalization;
 
 namespace ZalraVex.Pages;

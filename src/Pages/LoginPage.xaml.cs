@@ -1,7 +1,7 @@
 using Microsoft.Extensions.DependencyInjection;
 using ZalraVex.Helpers;
 using ZalraVex.Languages;
-using ZalraVex.Model.User;
+using static ZalraVex.Model.User;
 using ZalraVex.Preferences;
 using ZalraVex.Server;
 using ZalraVex.Views;

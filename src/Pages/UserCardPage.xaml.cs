@@ -5,7 +5,7 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using ZalraVex.Languages;
 using ZalraVex.Model;
-using ZalraVex.Model.User;
+using static ZalraVex.Model.User;
 using ZalraVex.Preferences;
 
 namespace ZalraVex.Pages;

@@ -1,5 +1,5 @@
 using ZalraVex.Model;
-using ZalraVex.Model.User;
+using static ZalraVex.Model.User;
 using ZalraVex.Preferences;
 
 namespace ZalraVex.Utils;

@@ -1,0 +1,6 @@
+namespace ZalraVex.Helpers;
+
+public interface IVersionService
+{
+    string GetVersionName();
+}

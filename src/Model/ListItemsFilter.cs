@@ -1,0 +1,12 @@
+namespace ZalraVex.Model
+{
+    public enum ListItemsFilter
+    {
+        NameAsc,
+        NameDesc,
+        RegionAsc,
+        RegionDesc,
+        ProximityAsc,
+        ProximityDesc
+    }
+}

@@ -1,0 +1,8 @@
+namespace ZalraVex.Model
+{
+    public enum SexType
+    {
+        Man,
+        Woman
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZalraVex.Model
+{
+    public enum WorldLocation
+    {
+        Italy,
+        Europe,
+        World
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZalraVex.Pages
+{
+    public enum VerifyCardStatus
+    {
+        None,
+        Success,
+        Expired,
+        Blocked
+    }
+}

@@ -1,0 +1,5 @@
+namespace ZalraVex.Views;
+
+public class CustomListView : ListView
+{
+}

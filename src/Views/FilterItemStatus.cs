@@ -1,0 +1,8 @@
+namespace ZalraVex.Views;
+
+public enum FilterItemStatus
+{
+    None,
+    Asc,
+    Desc
+}

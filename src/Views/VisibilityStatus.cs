@@ -1,0 +1,8 @@
+namespace ZalraVex.Views;
+
+public enum VisibilityStatus
+{
+    Open,
+    Close,
+    Moving
+}
