@@ -44,7 +44,7 @@ namespace ZalraVex.Model
         /// </summary>
         public Club OrganizerClub => User.LoggedUser.GetClub(LocalId);
 
-        public bool HasCLub => CustomInfo?.Location != null || OrganizerClub != null;
+        public bool HasClub => CustomInfo?.Location != null || OrganizerClub != null;
 
         public string ClubGeneralInfo => CustomInfo?.Place ?? OrganizerClub?.Place ?? "";
 

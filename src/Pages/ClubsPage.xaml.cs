@@ -70,7 +70,7 @@ public partial class ClubsPage : BasePage {
         RegionFilterLabel = locationFilter == WorldLocation.Italy ? Lang.Region : locationFilter == WorldLocation.Europe ? Lang.Country : Lang.State;
         List<Club> orderList = User.LoggedUser.Clubs.Where(cl => cl.IsInLocation(locationFilter)).ToList();
         ListItemsFilter comparerFilterMode = orderFilter switch {
-            FilterStatus.None => ListItemsFilter.NameAsc,
+            FilterStatus.FirstAsc => ListItemsFilter.NameAsc,
             FilterStatus.FirstDesc => ListItemsFilter.NameDesc,
             FilterStatus.SecondAsc => ListItemsFilter.RegionAsc,
             FilterStatus.SecondDesc => ListItemsFilter.RegionDesc,

@@ -87,14 +87,14 @@ public partial class EventsPage : BasePage
          .Where(ce => ce.IsInLocation(locationFilter))
          .ToList();
 
-		// FilterStatus maps positionally to the three order columns: First is region, Second is
-		// name, Third is proximity. Any status not listed, FirstAsc included, falls back to
-		// RegionAsc.
+		// FilterStatus maps positionally to the three order columns: First is date (the name
+		// filters, which sort events by date), Second is region, Third is proximity. Any status
+		// not listed falls back to RegionAsc.
 		var listFilter = orderFilter switch
 		{
-			FilterStatus.FirstDesc => ListItemsFilter.RegionDesc,
-            FilterStatus.SecondAsc => ListItemsFilter.NameAsc,
-            FilterStatus.SecondDesc => ListItemsFilter.NameDesc,
+			FilterStatus.FirstAsc => ListItemsFilter.NameAsc,
+			FilterStatus.FirstDesc => ListItemsFilter.NameDesc,
+            FilterStatus.SecondDesc => ListItemsFilter.RegionDesc,
             FilterStatus.ThirdAsc => ListItemsFilter.ProximityAsc,
             FilterStatus.ThirdDesc => ListItemsFilter.ProximityDesc,
             _ => ListItemsFilter.RegionAsc

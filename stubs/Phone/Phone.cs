@@ -164,31 +164,43 @@ public sealed class Phone : IDisposable
         string value = rest.Contains('=') ? rest.Split('=', 2)[1].Trim() : "";
         string problem = ui.Invoke(() =>
         {
-            var screen = new Screen(this);
-            if (verb == "answer")
+            try
             {
-                if (questions.FirstOrDefault() is not Question q)
-                    return "nothing is asked";
-                q.Answer(q.IsPrompt ? rest : FindButton(q, rest));
-                return null;
+                return Command(verb, rest, field, value);
             }
-            if (questions.Count > 0)
-                return "answer the question on screen first";
-            return verb switch
+            catch (Exception e)
             {
-                "tap" => screen.Tap(rest),
-                "type" => screen.Type(field, value),
-                "pick" => screen.Pick(field, value),
-                "check" => screen.Check(rest),
-                "date" => screen.Date(field, value),
-                "menu" => screen.OpenMenu(),
-                "back" => CurrentPage?.SendBackButtonPressed() == true ? null : "nothing to go back to",
-                _ => "commands: tap TEXT, type FIELD = VALUE, pick FIELD = ITEM, check TEXT, date FIELD = yyyy-MM-dd, answer TEXT, menu, back, quit"
-            };
+                return $"error: {e.GetType().Name}: {e.Message}";
+            }
         });
         if (problem != null)
             Say(problem);
         return Settle();
+    }
+
+    private string Command(string verb, string rest, string field, string value)
+    {
+        var screen = new Screen(this);
+        if (verb == "answer")
+        {
+            if (questions.FirstOrDefault() is not Question q)
+                return "nothing is asked";
+            q.Answer(q.IsPrompt ? rest : FindButton(q, rest));
+            return null;
+        }
+        if (questions.Count > 0)
+            return "answer the question on screen first";
+        return verb switch
+        {
+            "tap" => screen.Tap(rest),
+            "type" => screen.Type(field, value),
+            "pick" => screen.Pick(field, value),
+            "check" => screen.Check(rest),
+            "date" => screen.Date(field, value),
+            "menu" => screen.OpenMenu(),
+            "back" => ((Page)Shell ?? CurrentPage)?.SendBackButtonPressed() == true ? null : "nothing to go back to",
+            _ => "commands: tap TEXT, type FIELD = VALUE, pick FIELD = ITEM, check TEXT, date FIELD = yyyy-MM-dd, answer TEXT, menu, back, quit"
+        };
     }
 
     private static string FindButton(Question q, string text)

@@ -102,7 +102,8 @@ internal sealed class Screen(Phone phone)
                 view.BindingContext = item;
                 return view;
             }).ToList();
-        return ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>();
+        // The title view is drawn in the navigation bar, not in the page.
+        return ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>().Where(c => element is not Page page || c != Shell.GetTitleView(page));
     }
 
     private static IEnumerable<ViewCell> Rows(ListView list) =>
@@ -174,8 +175,7 @@ internal sealed class Screen(Phone phone)
     {
         if (colour == null || colour.Alpha == 0)
             return null;
-        var resources = Application.Current.Resources.MergedDictionaries.SelectMany(d => d);
-        var name = resources.FirstOrDefault(r => r.Value is Color c && c.ToArgbHex() == colour.ToArgbHex()).Key;
+        var name = Application.Current.Resources.MergedDictionaries.SelectMany(d => d.Keys.Where(k => d[k] is Color c && c.ToArgbHex() == colour.ToArgbHex())).FirstOrDefault();
         return name is null or "ColorGray" or "White" or "Black" or "ColorNavBackground" or "ColorTabUnselected" ? null : name;
     }
 
@@ -195,7 +195,7 @@ internal sealed class Screen(Phone phone)
         {
             if (!footers.TryGetValue(Shell, out var footer))
                 footers[Shell] = footer = (View)Shell.FlyoutFooterTemplate.CreateContent();
-            rows.Add((string.Join(" ", Leaves(footer).Select(TextOf).Where(t => t != "")), () => TapAt(Leaves(footer).OfType<Label>().First())));
+            rows.Add((string.Join(" ", Leaves(footer).Select(TextOf).Where(t => t != "")), TapTarget(Leaves(footer).OfType<Label>().First())));
         }
         return rows;
     }
@@ -238,20 +238,16 @@ internal sealed class Screen(Phone phone)
             candidates.AddRange(MenuRows().Select(r => (r.Text, (Action)(() => { Shell.FlyoutIsPresented = false; r.Tap(); }))));
         foreach (var leaf in PageLeaves())
         {
-            var target = leaf;
-            candidates.Add((leaf switch
-            {
-                Button b when string.IsNullOrEmpty(b.Text) => b.StyleId,
-                Microsoft.Maui.Controls.Maps.Map => null,
-                _ => TextOf(leaf)
-            }, () => TapAt(target)));
             if (leaf is Microsoft.Maui.Controls.Maps.Map map)
                 candidates.AddRange(map.Pins.Select(p => (p.Label, (Action)(() => map.Clicked(p.Location)))));
+            if (TapTarget(leaf) is not Action reach)
+                continue;
+            candidates.Add((leaf is Button { Text: null or "" } ? leaf.StyleId : TextOf(leaf), reach));
             if (leaf.StyleId != null)
-                candidates.Add((leaf.StyleId, () => TapAt(target)));
+                candidates.Add((leaf.StyleId, reach));
         }
         foreach (var list in Page is Page p ? p.GetVisualTreeDescendants().OfType<ListView>() : [])
-            candidates.AddRange(Rows(list).Select(cell => (string.Join(" | ", Leaves(cell).Select(TextOf)), (Action)(() => TapAt(Leaves(cell).First())))));
+            candidates.AddRange(Rows(list).Select(cell => (string.Join(" | ", Leaves(cell).Select(TextOf)), TapTarget(cell.View))));
         foreach (var item in Page?.ToolbarItems ?? [])
             candidates.Add((Name(item.IconImageSource) ?? item.Text, () => ((IMenuItemController)item).Activate()));
         foreach (var tab in Tabs())
@@ -264,40 +260,29 @@ internal sealed class Screen(Phone phone)
     }
 
     /// <summary>
-    /// A tap on an element reaches the first thing under the finger that takes it: a button, a
-    /// view with a tap gesture, a list row, or a transparent button laid over it.
+    /// What a tap on an element reaches: the first thing under the finger that takes it (a button,
+    /// a view with a tap gesture, a list row, or a transparent button laid over it), or null.
     /// </summary>
-    private static void TapAt(Element element)
+    private static Action TapTarget(Element element)
     {
         for (var e = element; e != null; e = e.Parent)
         {
-            if (e is IButton button && e is Button or ImageButton)
-            {
-                button.Clicked();
-                return;
-            }
+            if (e is Button or ImageButton)
+                return ((IButton)e).Clicked;
             if (e is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList() is { Count: > 0 } taps)
-            {
-                taps.ForEach(t => Phone.SendTapped(t, view, null));
-                return;
-            }
+                return () => taps.ForEach(t => Phone.SendTapped(t, view, null));
             if (e is Cell cell && cell.Parent is ListView list)
-            {
-                list.NotifyRowTapped(list.TemplatedItems.IndexOf(cell), cell);
-                return;
-            }
-            if (e is View child && e.Parent is Grid grid)
-            {
-                var over = grid.Children.OfType<Button>().FirstOrDefault(b => b != e && b.IsVisible && string.IsNullOrEmpty(b.Text)
-                    && Grid.GetRow(b) == Grid.GetRow(child) && Grid.GetColumn(b) == Grid.GetColumn(child));
-                if (over != null)
-                {
-                    ((IButton)over).Clicked();
-                    return;
-                }
-            }
+                return () => list.NotifyRowTapped(list.TemplatedItems.IndexOf(cell), cell);
+            if (e is View child && e.Parent is Grid grid && grid.Children.OfType<View>().FirstOrDefault(v => v != e && v.IsVisible && Covers(v, child)
+                && (v is Button { Text: null or "" } || v.GestureRecognizers.OfType<TapGestureRecognizer>().Any())) is View over)
+                return TapTarget(over);
         }
+        return null;
     }
+
+    private static bool Covers(View over, View under) =>
+        Grid.GetRow(over) <= Grid.GetRow(under) && Grid.GetRow(under) < Grid.GetRow(over) + Grid.GetRowSpan(over)
+        && Grid.GetColumn(over) <= Grid.GetColumn(under) && Grid.GetColumn(under) < Grid.GetColumn(over) + Grid.GetColumnSpan(over);
 
     /// <summary>
     /// A control is named by its placeholder or title, or else by the label beside it.
