@@ -149,16 +149,18 @@ internal sealed class Screen(Phone phone)
 
     private static string LabelText(Label label)
     {
-        string text = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text ?? "";
+        string text = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => Transform(s.Text, s.TextTransform))) : label.Text ?? "";
         if (label.TextType == TextType.Html)
             text = WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(text, "</p>|<br ?/?>", "\n"), "<[^>]+>", "")).Trim();
-        return label.TextTransform switch
-        {
-            TextTransform.Uppercase => text.ToUpper(),
-            TextTransform.Lowercase => text.ToLower(),
-            _ => text
-        };
+        return Transform(text, label.TextTransform);
     }
+
+    private static string Transform(string text, TextTransform transform) => transform switch
+    {
+        TextTransform.Uppercase => text?.ToUpper(),
+        TextTransform.Lowercase => text?.ToLower(),
+        _ => text
+    };
 
     private static string Name(ImageSource source) => source switch
     {

@@ -107,7 +107,7 @@ public sealed class UiThread : SynchronizationContext, IDisposable
     /// a while, no timer or animation runs, and no async method is under way unless the user is
     /// asked something. Gives up after the timeout.
     /// </summary>
-    public bool WaitIdle(Func<bool> waitingForUser, TimeSpan timeout, int quietMs = 300)
+    public bool WaitIdle(Func<bool> waitingForUser, TimeSpan timeout, int quietMs = 400)
     {
         var end = DateTime.UtcNow + timeout;
         while (DateTime.UtcNow < end)
