@@ -45,6 +45,8 @@ internal sealed class Screen(Phone phone)
 
     private void Render(Element element, List<string> lines)
     {
+        if (element is VisualElement { IsVisible: false })
+            return;
         if (element is Grid grid && !IsLeaf(grid))
         {
             foreach (var row in grid.Children.OfType<View>().Where(v => v.IsVisible).GroupBy(Grid.GetRow))
