@@ -41,10 +41,8 @@ namespace ZalraVex.Pages
 
         protected void HideLoading()
         {
-            if(loadingPopup == null) return;
-
-            // The null check runs off the UI thread; the popup is closed and cleared on the
-            // dispatcher so it follows any pending ShowLoading.
+            // The popup is closed and cleared on the dispatcher so it follows any pending
+            // ShowLoading, whose field is set only when it runs.
             Dispatcher.Dispatch(() =>
             {
                 loadingPopup?.Close();

@@ -5,6 +5,7 @@ using static ZalraVex.Model.User;
 using ZalraVex.Preferences;
 using ZalraVex.Server;
 using ZalraVex.Views;
+using System.Net;
 using System.Net.Mail;
 using System.Windows.Input;
 
@@ -131,7 +132,8 @@ public partial class LoginPage : BasePage
 
         if (serverResponse.risultato)
         {
-            await Shell.Current.GoToAsync($"//LoginPage/recoverPassword?email={confirmResponse}");
+            // Shell URL-decodes the string it hands to the page, so the e-mail goes encoded.
+            await Shell.Current.GoToAsync("//LoginPage/recoverPassword", new Dictionary<string, object> { ["email"] = WebUtility.UrlEncode(confirmResponse) });
         }
         else
         {

@@ -1,4 +1,5 @@
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Storage;
 using Newtonsoft.Json;
 using ZalraVex.Helpers;
 using ZalraVex.Model;
@@ -37,7 +38,8 @@ namespace ZalraVex.Preferences
             if (string.IsNullOrEmpty(username))
                 return null;
 
-            string? password = userPrefs.GetString(KEY_PASSWORD, null);
+            // The password is kept in the platform's secure storage, not in the plain preferences.
+            string? password = SecureStorage.Default.GetAsync(KEY_PASSWORD).GetAwaiter().GetResult();
             if (string.IsNullOrEmpty(password))
                 return null;
 
@@ -46,7 +48,8 @@ namespace ZalraVex.Preferences
         public void SetLoginData(string username, string password)
         {
             userPrefs.PutString(KEY_USERNAME, username);
-            userPrefs.PutString(KEY_PASSWORD, password);
+            userPrefs.PutString(KEY_PASSWORD, null);
+            SecureStorage.Default.SetAsync(KEY_PASSWORD, password).GetAwaiter().GetResult();
         }
 
         public BrireliaLanguage AppLanguage

@@ -80,7 +80,7 @@ namespace ZalraVex.Server
                     {
                         var responseBody = await response.Content.ReadAsStringAsync();
 
-                        return JsonConvert.DeserializeObject<ServerResponse<T>>(responseBody);
+                        return JsonConvert.DeserializeObject<ServerResponse<T>>(responseBody) ?? CreateServerErrorResponse<T>(response.ReasonPhrase);
                     }
                     catch
                     {
@@ -92,7 +92,7 @@ namespace ZalraVex.Server
                 try
                 {
                     var responseBody = await response.Content.ReadAsStringAsync();
-                    return JsonConvert.DeserializeObject<ServerResponse<T>>(responseBody);
+                    return JsonConvert.DeserializeObject<ServerResponse<T>>(responseBody) ?? CreateServerErrorResponse<T>("Errore nel formato della risposta");
                 }
                 catch (Exception)
                 {

@@ -1,12 +1,15 @@
 // Part of the phone stand-in (stubs/Phone): what Android gives a MAUI app. No-op handlers stand in
 // for the renderer (their platform element is a plain object), the services add what the platform
 // registers (the alert delegates, the animation manager on the UI thread's ticker), and the device
-// features print what the phone would open.
+// features print what the phone would open. Its secure storage is a plain JSON file of its own,
+// not encrypted as a phone's keystore would.
 using System.Reflection;
+using System.Text.Json;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Animations;
 using Microsoft.Maui.ApplicationModel.Communication;
 using Microsoft.Maui.Handlers;
+using Microsoft.Maui.Storage;
 
 namespace Phone;
 
@@ -41,13 +44,14 @@ internal sealed class PhoneServices(IServiceProvider phone, IServiceProvider app
 
 /// <summary>
 /// The device: its position comes from ZALRAVEX_LOCATION ("lat,lon"), none when unset; browser,
-/// mail, dialer and maps tell what they would open.
+/// mail, dialer and maps tell what they would open; secure storage keeps its values in the phone's
+/// local data folder.
 /// </summary>
-internal sealed class Device(Action<string> say) : IGeolocation, IBrowser, IEmail, IPhoneDialer, IMap
+internal sealed class Device(Action<string> say) : IGeolocation, IBrowser, IEmail, IPhoneDialer, IMap, ISecureStorage
 {
     public static void Install(Device device)
     {
-        foreach (var (type, service) in new[] { (typeof(Geolocation), typeof(IGeolocation)), (typeof(Browser), typeof(IBrowser)), (typeof(Email), typeof(IEmail)), (typeof(PhoneDialer), typeof(IPhoneDialer)), (typeof(Map), typeof(IMap)) })
+        foreach (var (type, service) in new[] { (typeof(Geolocation), typeof(IGeolocation)), (typeof(Browser), typeof(IBrowser)), (typeof(Email), typeof(IEmail)), (typeof(PhoneDialer), typeof(IPhoneDialer)), (typeof(Map), typeof(IMap)), (typeof(SecureStorage), typeof(ISecureStorage)) })
             type.GetMethod("SetDefault", BindingFlags.Static | BindingFlags.NonPublic, [service]).Invoke(null, [device]);
     }
 
@@ -118,4 +122,35 @@ internal sealed class Device(Action<string> say) : IGeolocation, IBrowser, IEmai
         await OpenAsync(placemark, options);
         return true;
     }
+
+    private static string SecureFile => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "phone", "secure_storage.json");
+
+    private static Dictionary<string, string> SecureValues() =>
+        File.Exists(SecureFile) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(SecureFile)) : new();
+
+    private static void SaveSecureValues(Dictionary<string, string> values)
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(SecureFile));
+        File.WriteAllText(SecureFile, JsonSerializer.Serialize(values));
+    }
+
+    public Task<string> GetAsync(string key) => Task.FromResult(SecureValues().GetValueOrDefault(key));
+
+    public Task SetAsync(string key, string value)
+    {
+        var values = SecureValues();
+        values[key] = value;
+        SaveSecureValues(values);
+        return Task.CompletedTask;
+    }
+
+    public bool Remove(string key)
+    {
+        var values = SecureValues();
+        bool removed = values.Remove(key);
+        SaveSecureValues(values);
+        return removed;
+    }
+
+    public void RemoveAll() => SaveSecureValues(new());
 }

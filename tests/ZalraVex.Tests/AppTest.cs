@@ -24,7 +24,7 @@ public sealed class ServerFixture : IDisposable
         Restart();
     }
 
-    private static int FreePort()
+    internal static int FreePort()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
@@ -131,7 +131,7 @@ public abstract class AppTest : IDisposable
     }
 
     protected const string Mario = "mario.rossi@zalravex.example";
-    protected const string Laura = "laura.bianchi@zalravex.example";
+    protected const string Laura = "laura.bianchi+young@zalravex.example";
     protected const string Paolo = "paolo.verdi@zalravex.example";
     protected const string Giulia = "giulia.neri@zalravex.example";
 

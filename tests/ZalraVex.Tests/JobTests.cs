@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.Net;
 using ZalraVex.Languages;
 using ZalraVex.Model;
 using Xunit;
@@ -30,8 +31,28 @@ public class JobTests(ServerFixture server) : AppTest(server)
         Assert.Contains("Wrong e-mail or password", screen);
 
         Do($"answer {Lang.Ok}");
+        // A server that answers with an error status and no body: its reason is shown.
+        int port = ServerFixture.FreePort();
+        using var listener = new HttpListener { Prefixes = { $"http://127.0.0.1:{port}/" } };
+        listener.Start();
+        _ = Task.Run(async () => { var context = await listener.GetContextAsync(); context.Response.StatusCode = 503; context.Response.Close(); });
+        string api = AppConfig.BASE_API_URL;
+        AppConfig.BASE_API_URL = $"http://127.0.0.1:{port}/";
+        try
+        {
+            Assert.Contains("Service Unavailable", LoginMario());
+        }
+        finally
+        {
+            AppConfig.BASE_API_URL = api;
+        }
+
+        Do($"answer {Lang.Ok}");
         screen = LoginMario();
         Assert.StartsWith("== HomePage ==", screen);
+        // The password is in no plain file of the app.
+        foreach (var file in Directory.GetFiles(Path.Combine(Environment.GetEnvironmentVariable("XDG_DATA_HOME"), "com.zalravex.app"), "*", SearchOption.AllDirectories))
+            Assert.DoesNotContain("Password1!", File.ReadAllText(file));
         Assert.Contains($"| {Lang.Card} |", Line(screen, "tabs:"));
         Assert.Contains(Lang.Coupon, Line(screen, "tabs:"));
         Assert.Contains($"  - {Lang.Account}", Do("menu"));
