@@ -137,7 +137,7 @@ public partial class EventsPage : BasePage
             });
 
 			var regionSortAsc = filterMode == ListItemsFilter.RegionAsc;
-			var regionComparer = new ClubEventtRegionComparer(regionSortAsc);
+			var regionComparer = new ClubEventRegionComparer(regionSortAsc);
 			// Sorting sections after building them means the earlier sort of orderList does not
 			// decide section order; the region comparer does.
 			allEventsList.Sort(regionComparer);

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace ZalraVex.Model
 {
-    public static class ClibListExtensions
+    public static class ClubListExtensions
     {
         /// <summary>
         /// Region names are upper-cased before deduplication, so "Lazio" and "LAZIO" give one

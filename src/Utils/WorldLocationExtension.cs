@@ -5,7 +5,7 @@ namespace ZalraVex.Utils;
 /// <summary>
 /// Classe per l'estensione del tipo  <code>WorldLocation</code>
 /// </summary>
-public static class WorlLocationExtension
+public static class WorldLocationExtension
 {
     /// <summary>
     /// Metodo per assegnare a <code>WorldLocation</code> il corrispondente int

@@ -6,11 +6,11 @@ namespace ZalraVex.Model
     /// Orders event groups by Region, with the sign flipped for descending; a null Region on x
     /// throws.
     /// </summary>
-    public class ClubEventtRegionComparer : IComparer<ClubEventList>
+    public class ClubEventRegionComparer : IComparer<ClubEventList>
     {
         private bool isAsc;
 
-        public ClubEventtRegionComparer(bool isAsc)
+        public ClubEventRegionComparer(bool isAsc)
         {
             this.isAsc = isAsc;
         }
