@@ -87,8 +87,8 @@ public partial class AppShell : Shell
     private void RemoveAccountItem()
     {
         int foundIndex = -1;
-        int maxLenght = Items.Count;
-        for (int i = 0; i < maxLenght; i++)
+        int maxLength = Items.Count;
+        for (int i = 0; i < maxLength; i++)
         {
             // Matching uses the current Lang.Account text, so after a language change an item
             // created under the old language is not found.

@@ -42,11 +42,11 @@ public partial class ClubsPage : BasePage {
         FilterView.ItemChangedCmd = OnFilterItemChangedCommand;
     }
 
-    private async void listEvents_ItemTapped(object sender, ItemTappedEventArgs e) {
-        ClubListItem Event = (ClubListItem)e.Item;
+    private async void listClubs_ItemTapped(object sender, ItemTappedEventArgs e) {
+        ClubListItem selectedItem = (ClubListItem)e.Item;
         // Header rows carry no club and cannot be opened.
-        if (Event.IsHeader) return;
-        var route = $"//{nameof(ClubsPage)}/details?id={Event.Item.Id}";
+        if (selectedItem.IsHeader) return;
+        var route = $"//{nameof(ClubsPage)}/details?id={selectedItem.Item.Id}";
         await Shell.Current.GoToAsync(route);
     }
 

@@ -97,9 +97,9 @@ public partial class CouponClubsPage : BasePage
             FilterStatus.ThirdAsc => ListItemsFilter.ProximityAsc,
             _ => ListItemsFilter.ProximityDesc,
         };
-        ClubOrderFilterComparer kostam = new ClubOrderFilterComparer(comparerFilterMode);
+        ClubOrderFilterComparer comparer = new ClubOrderFilterComparer(comparerFilterMode);
         
-        orderList.Sort(kostam);
+        orderList.Sort(comparer);
         // Display to the list
         CreateNewList(comparerFilterMode,orderList);
     }
@@ -128,8 +128,8 @@ public partial class CouponClubsPage : BasePage
                     allClubsLists.Add(new ClubList(true, null, r, filteredClubs));
                 }
             });
-            bool orderAcs = comparerFilterMode == ListItemsFilter.RegionAsc;
-            ClubListRegionComparer listRegionComparer = new ClubListRegionComparer(orderAcs);
+            bool orderAsc = comparerFilterMode == ListItemsFilter.RegionAsc;
+            ClubListRegionComparer listRegionComparer = new ClubListRegionComparer(orderAsc);
             // Groups are built in the order GetAllRegions returns and only then sorted, so the
             // region direction comes from this sort alone; clubs inside each group stay by
             // ascending name either way.

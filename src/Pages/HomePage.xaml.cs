@@ -17,12 +17,12 @@ public partial class HomePage : BasePage
 		// InitializeComponent creates the bound elements.
 		BindingContext = this;
 		WeeklyClub = User.LoggedUser.GetStarredClub();
-		var event_ = User.LoggedUser.GetStarredEvent();
-		UpcomingEvent = event_;
+		var upcomingEvent = User.LoggedUser.GetStarredEvent();
+		UpcomingEvent = upcomingEvent;
 		// The two flags stay opposite; the XAML uses them to show either the event card or the
 		// notice in the same row.
-		UpcomingEventExists = event_ != null;
-		UpcomingEventNotExists = event_ == null;
+		UpcomingEventExists = upcomingEvent != null;
+		UpcomingEventNotExists = upcomingEvent == null;
 		OpenClubDetails = new Command(OpenClub);
 		OpenEventDetails = new Command(OpenEvent);
 
