@@ -195,7 +195,7 @@ namespace ZalraVex.Model
         {
             try
             {
-                var location = await Geolocation.Default.GetLocationAsync(); ;
+                var location = await Geolocation.Default.GetLocationAsync();
                 if (location == null)
                     return;
                 UpdateLocation(location);
@@ -353,7 +353,7 @@ namespace ZalraVex.Model
             if (typeLower.Contains("travel"))
                 return ColorsManager.GetColor("ColorCardTravel");
 
-            return ColorsManager.GetColor("colorCardYoung");
+            return ColorsManager.GetColor("ColorCardYoung");
         }
 
     }

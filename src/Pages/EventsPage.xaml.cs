@@ -126,8 +126,8 @@ public partial class EventsPage : BasePage
                 {
                     if (filteredList.Count > 1)
                     {
-                        // Inside a region section events are always sorted by name ascending,
-                        // whatever direction was chosen for the regions themselves.
+                        // Inside a region section events are always sorted by date ascending (the
+                        // name filter), whatever direction was chosen for the regions themselves.
                         var innerListComparer = new ClubEventFilterComparer(ListItemsFilter.NameAsc);
                         filteredList.Sort(innerListComparer);
                     }
@@ -152,7 +152,7 @@ public partial class EventsPage : BasePage
         var distanceVisible = filterMode == ListItemsFilter.ProximityAsc ||
             filterMode == ListItemsFilter.ProximityDesc;
 
-		// CRETE LIST OF BASE ITEM
+		// CREATE LIST OF BASE ITEM
         var eventItemsList = new List<ClubEventListItem>();
         allEventsList.ForEach(el =>
         {

@@ -66,9 +66,9 @@ public partial class SettingsPage : BasePage
 
     private BrireliaMetricSystem GetActualSystem()
     {
-        // With no saved system, code 1 is looked up. If that code is not in the list, the first
-        // entry is used.
-        int code = PreferencesManager.Instance.MetricSystem?.Code ?? 1;
+        // With no saved system, the decimal code is looked up. If that code is not in the list, the
+        // first entry is used.
+        int code = PreferencesManager.Instance.MetricSystem?.Code ?? BrireliaMetricSystem.CODE_DECIMAL;
         for (int i = 0; i < AvailableSystems.Count; i++)
         {
             if (AvailableSystems[i].Code == code)

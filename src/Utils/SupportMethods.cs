@@ -12,9 +12,9 @@ public static class SupportMethods
 
 	/// <summary>
 	/// Trasforma nazione e continente in <code>WorldLocation</code> <para/>
-    /// Se la nazione Ź IT restituisci Italy
+    /// Se la nazione è IT restituisci Italy
 	/// </summary>
-	/// <param name="nation">Nazionalitŗ</param>
+	/// <param name="nation">Nazionalità</param>
 	/// <param name="continent">Continente</param>
 	/// <returns>Location del mondo</returns>
 	public static WorldLocation GetWorldLocation(string nation, string continent)
